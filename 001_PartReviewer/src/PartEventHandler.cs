@@ -65,6 +65,28 @@ namespace PartReviewer
             return 0;
         }
         /// <summary>
+        /// Hooks the part's tree rebuild, destroy and selection notifications, once.
+        /// </summary>
+        public void AttachEventHandlers()
+        {
+            if (_attached) return;
+            doc.FeatureManagerTreeRebuildNotify += doc_FeatureManagerTreeRebuildNotify;
+            doc.DestroyNotify += OnDestroy;
+            doc.NewSelectionNotify += OnNewSelection;
+            _attached = true;
+        }
+        /// <summary>
+        /// Unhooks the notifications that AttachEventHandlers hooked.
+        /// </summary>
+        public void DetachEventHandlers()
+        {
+            if (!_attached) return;
+            doc.FeatureManagerTreeRebuildNotify -= doc_FeatureManagerTreeRebuildNotify;
+            doc.DestroyNotify -= OnDestroy;
+            doc.NewSelectionNotify -= OnNewSelection;
+            _attached = false;
+        }
+        /// <summary>
         /// checks if document is activated or deactivated.
         /// </summary>
         public bool Activated
