@@ -226,10 +226,8 @@ namespace PartReviewer
         /// </summary>
         public void SetComment(string featureName, string newFeatureName, string text)
         {
-            var doc = ActivePart();
-            if (doc == null) return;
-            var tree = GetTree(doc);
-            var feat = tree.Find(f => f.Name == featureName);
+            List<Feature> tree;
+            var feat = FindFeature(featureName, out tree);
             if (feat == null) return;
             var comment = FindComment(tree, feat);
             if (comment != null)
@@ -241,10 +239,8 @@ namespace PartReviewer
 
         public void DeleteComment(string featureName)
         {
-            var doc = ActivePart();
-            if (doc == null) return;
-            var tree = GetTree(doc);
-            var feat = tree.Find(f => f.Name == featureName);
+            List<Feature> tree;
+            var feat = FindFeature(featureName, out tree);
             if (feat == null) return;
             var comment = FindComment(tree, feat);
             if (comment != null) comment.Delete();
@@ -378,6 +374,16 @@ namespace PartReviewer
             for (var feat = (Feature)doc.FirstFeature(); feat != null; feat = (Feature)feat.GetNextFeature())
                 tree.Add(feat);
             return tree;
+        }
+
+        /// <summary>
+        /// The active part's feature of that name, with the tree it was found in.
+        /// </summary>
+        private Feature FindFeature(string featureName, out List<Feature> tree)
+        {
+            var doc = ActivePart();
+            tree = doc == null ? new List<Feature>() : GetTree(doc);
+            return tree.Find(f => f.Name == featureName);
         }
 
         private static int OriginIndex(List<Feature> tree)
