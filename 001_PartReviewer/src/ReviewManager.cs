@@ -53,11 +53,14 @@ namespace PartReviewer
         public bool ShowCommentedFeaturesOnly { get; set; }
 
         /// <summary>
-        /// Unhooks the host's notifications and stops playing; called when the add-in disconnects.
+        /// Unhooks the host's notifications, the open parts' included, and stops playing; called
+        /// when the add-in disconnects.
         /// </summary>
         public void DetachHostEvents()
         {
             Pause();
+            foreach (var handler in _parts.Values)
+                handler.DetachEventHandlers();
             _swApp.ActiveDocChangeNotify -= ActiveDocChangeNotify;
             _swApp.CommandOpenPreNotify -= CommandOpenPreNotify;
             _swApp.CommandCloseNotify -= CommandCloseNotify;
