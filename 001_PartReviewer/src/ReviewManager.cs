@@ -140,12 +140,13 @@ namespace PartReviewer
                 // A tick that was already waiting when Pause ran does nothing.
                 if (!_playTimer.Enabled) return;
                 var doc = ActivePart();
+                var next = doc == null ? null : NextStep(GetTree(doc), _playShowSketch);
                 DetachEvents();
                 // Past the last step the bar goes to the end, where stepping forward would wrap.
-                if (doc == null || NextStep(GetTree(doc), _playShowSketch) == null)
+                if (next == null)
                     JumpToEnd();
                 else
-                    StepForward(_playShowSketch);
+                    MoveRollback(swMoveRollbackBarTo_e.swMoveRollbackBarToAfterFeature, next.Name);
                 AttachEvents();
                 if (IsRolledToEnd()) Pause();
             }
