@@ -144,6 +144,7 @@ namespace sldPartReviewerDisplay
 			if (aVersionKey != null)
 			{
 				oKeyValue = aVersionKey.GetValue(sKeyName);
+				aVersionKey.Close();
 				if (oKeyValue != null)
 					return true;
 			}
@@ -167,6 +168,7 @@ namespace sldPartReviewerDisplay
 				if (aVersionKey != null)
 				{
 					oKeyValue = aVersionKey.GetValue(sKeyName);
+					aVersionKey.Close();
 				}
 				if (oKeyValue != null)
 					return oKeyValue;
@@ -175,6 +177,7 @@ namespace sldPartReviewerDisplay
 				if (aVersionKey != null)
 				{
 					oKeyValue = aVersionKey.GetValue(sKeyName);
+					aVersionKey.Close();
 				}
 				if (oKeyValue != null)
 					return oKeyValue;
@@ -274,6 +277,7 @@ namespace sldPartReviewerDisplay
 				aVersionKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(subkey);
 
 			aVersionKey.SetValue(sKeyName, sValue);
+			aVersionKey.Close();
 		}
 
 		/// <summary>
