@@ -16,10 +16,10 @@ namespace sldPartReviewerDisplay;
 public partial class ReviewControl : UserControl
 {
     /// <summary>
-    /// Lets Dispatcher.Invoke take the one-argument LoadComment overload as a typed delegate with a
-    /// bool argument.
+    /// Lets Dispatcher.Invoke take the two-argument LoadComment overload as a typed delegate, so the
+    /// feature passed in reaches the UI thread with the document flag.
     /// </summary>
-    private delegate void LoadCommentHandler(bool newDocument);
+    private delegate void LoadCommentHandler(bool newDocument, Feature TopLevelFeature);
 
     /// <summary>
     /// Registered without metadata, so these sizes read 0 until InitIconSize assigns them, and the
@@ -212,6 +212,7 @@ public partial class ReviewControl : UserControl
         var source = new HwndSource(new HwndSourceParameters());
         var matrix = source.CompositionTarget.TransformToDevice;
         PixelXform = 1.0 / matrix.M11;
+        source.Dispose();
     }
 
     /// <summary>
@@ -418,6 +419,8 @@ public partial class ReviewControl : UserControl
     {
         if (!_PlayEnabled) return;
         var playValue = 0;
+        var start = false;
+        var end = false;
         // If textBox1 holds non-numeric text the click does nothing, not even pause.
         if (int.TryParse(textBox1.Text, out playValue))
         {
@@ -432,11 +435,12 @@ public partial class ReviewControl : UserControl
             {
                 _rvMgr.Pause();
                 IsPlaying = false;
+                GetCommentParams(IsNewDoc, ref start, ref end);
             }
 
             // Called after IsPlaying changes, so the playing branch applies after starting and the
-            // normal branch after pausing.
-            UpdateButtons(false, false, false);
+            // normal branch, with the paused feature's start and end, after pausing.
+            UpdateButtons(start, end, false);
         }
     }
 
@@ -610,7 +614,7 @@ public partial class ReviewControl : UserControl
         else
         {
             LoadCommentHandler d = LoadComment;
-            featureComments.Dispatcher.Invoke(d, newDocument);
+            featureComments.Dispatcher.Invoke(d, newDocument, TopLevelFeature);
         }
     }
 
@@ -684,7 +688,7 @@ public partial class ReviewControl : UserControl
         {
             var newBrush = new SolidColorBrush();
             newBrush.Color = System.Windows.Media.Color.FromRgb(229, 231, 239);
-            featureComments.Document.Background = Brushes.LightGray;
+            emptyDoc.Background = Brushes.LightGray;
             tb_FeatName.Background = newBrush;
         }
         else if (_rvMgr.GetAuthor() != "")
