@@ -180,7 +180,7 @@ namespace PartReviewer
             isComponent = tree.IndexOf(feat) <= OriginIndex(tree);
             frozen = feat.IsFrozen();
             isParentFeature = steps.Count > 0 && steps[0] == feat;
-            return FindComment(tree, feat);
+            return FindComment(GetComments(tree), feat);
         }
 
         public bool IsLastFeature(string name)
@@ -233,7 +233,7 @@ namespace PartReviewer
             List<Feature> tree;
             var feat = FindFeature(featureName, out tree);
             if (feat == null) return;
-            var comment = FindComment(tree, feat);
+            var comment = FindComment(GetComments(tree), feat);
             if (comment != null)
                 comment.Text = text;
             else
@@ -246,7 +246,7 @@ namespace PartReviewer
             List<Feature> tree;
             var feat = FindFeature(featureName, out tree);
             if (feat == null) return;
-            var comment = FindComment(tree, feat);
+            var comment = FindComment(GetComments(tree), feat);
             if (comment != null) comment.Delete();
         }
 
@@ -416,11 +416,12 @@ namespace PartReviewer
         private List<Feature> GetSteps(List<Feature> tree, bool showSketch)
         {
             var steps = new List<Feature>();
+            var comments = GetComments(tree);
             for (var i = OriginIndex(tree) + 1; i < tree.Count; i++)
             {
                 var type = tree[i].GetTypeName2();
                 if (!showSketch && (type == "ProfileFeature" || type == "3DProfileFeature")) continue;
-                if (ShowCommentedFeaturesOnly && FindComment(tree, tree[i]) == null) continue;
+                if (ShowCommentedFeaturesOnly && FindComment(comments, tree[i]) == null) continue;
                 // The bar cannot stand above the freeze bar, so of the frozen features only the
                 // last is a step.
                 if (tree[i].IsFrozen() && i + 1 < tree.Count && tree[i + 1].IsFrozen()) continue;
@@ -445,12 +446,19 @@ namespace PartReviewer
         }
 
         /// <summary>
-        /// The comment in the tree's comments folder whose owner is feat.
+        /// The comments in the tree's comments folder; null when there are none.
         /// </summary>
-        private static Comment FindComment(List<Feature> tree, Feature feat)
+        private static object[] GetComments(List<Feature> tree)
         {
             var folder = tree.Find(f => f.GetTypeName2() == "CommentsFolder");
-            var comments = folder == null ? null : ((CommentFolder)folder.GetSpecificFeature2()).GetComments() as object[];
+            return folder == null ? null : ((CommentFolder)folder.GetSpecificFeature2()).GetComments() as object[];
+        }
+
+        /// <summary>
+        /// The comment of those whose owner is feat.
+        /// </summary>
+        private static Comment FindComment(object[] comments, Feature feat)
+        {
             if (comments == null) return null;
             foreach (Comment comment in comments)
                 if (comment.FeatureOwner == feat) return comment;
