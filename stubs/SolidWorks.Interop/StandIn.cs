@@ -201,11 +201,6 @@ namespace SolidWorks.Interop.sldworks
 
         public string Name { get; set; }
 
-        public Body2 Body
-        {
-            get { return _body; }
-        }
-
         public string GetTypeName2()
         {
             return _typeName;
@@ -295,7 +290,6 @@ namespace SolidWorks.Interop.sldworks
     public class TaskpaneViewStandIn : TaskpaneView
     {
         public long WindowHandle { get; private set; }
-        public bool Deleted { get; private set; }
 
         public event DTaskpaneViewEvents_TaskPaneDeactivateNotifyEventHandler TaskPaneDeactivateNotify;
 
@@ -307,7 +301,6 @@ namespace SolidWorks.Interop.sldworks
 
         public bool DeleteView()
         {
-            Deleted = true;
             return true;
         }
 
