@@ -45,7 +45,7 @@ namespace PartReviewer
         /// <summary>
         /// Sketches are steps while this is set, as well as when a move asks for them.
         /// </summary>
-        public bool SkowSketches { get; set; }
+        public bool ShowSketches { get; set; }
 
         /// <summary>
         /// Only features with a comment are steps while this is set.
@@ -74,7 +74,7 @@ namespace PartReviewer
         {
             var doc = ActivePart();
             if (doc == null) return;
-            var steps = GetSteps(GetTree(doc), SkowSketches);
+            var steps = GetSteps(GetTree(doc), ShowSketches);
             if (steps.Count == 0) return;
             MoveRollback(toFirstFeature
                 ? swMoveRollbackBarTo_e.swMoveRollbackBarToAfterFeature
@@ -110,7 +110,7 @@ namespace PartReviewer
             if (doc == null) return;
             var tree = GetTree(doc);
             var current = CurrentIndex(tree);
-            var previous = GetSteps(tree, showSketch || SkowSketches).FindLast(f => tree.IndexOf(f) < current);
+            var previous = GetSteps(tree, showSketch || ShowSketches).FindLast(f => tree.IndexOf(f) < current);
             if (previous == null)
                 JumpToEnd();
             else
@@ -175,7 +175,7 @@ namespace PartReviewer
             var tree = GetTree(doc);
             var feat = swFeat ?? CurrentFeature(tree);
             if (feat == null) return null;
-            var steps = GetSteps(tree, SkowSketches);
+            var steps = GetSteps(tree, ShowSketches);
             featureName = feat.Name;
             isComponent = tree.IndexOf(feat) <= OriginIndex(tree);
             frozen = feat.IsFrozen();
@@ -433,7 +433,7 @@ namespace PartReviewer
         private Feature NextStep(List<Feature> tree, bool showSketch)
         {
             var current = CurrentIndex(tree);
-            return GetSteps(tree, showSketch || SkowSketches).Find(f => tree.IndexOf(f) > current);
+            return GetSteps(tree, showSketch || ShowSketches).Find(f => tree.IndexOf(f) > current);
         }
 
         private Body2 CurrentBody()

@@ -71,7 +71,7 @@ public partial class ReviewControl : UserControl
         _rvMgr.RollbackEvent += _rvMgr_RollbackEvent; // watch for tree changes
         _rvMgr.DocumentChangedEvent += _rvMgr_DocumentChangedEvent; // new doc opened in SW
         _rvMgr.TaskPaneEvent += _rvMgr_TaskPaneEvent; // task pane UI isn't active
-        _rvMgr.ThemeChangedEvent += _rvMgr_ThemChangedEvent; // user changed UI theme
+        _rvMgr.ThemeChangedEvent += _rvMgr_ThemeChangedEvent; // user changed UI theme
         _rvMgr.CommandOpenedCloseEvent += _rvMgr_CommandOpenedClosedEvent; // SW transitions to PropertyManager page state
         InitializeComponent();
         InitTheme();
@@ -140,7 +140,7 @@ public partial class ReviewControl : UserControl
         set => SetValue(EditButtonSizeProperty, value);
     }
 
-    private void _rvMgr_ThemChangedEvent(object sender, int theme)
+    private void _rvMgr_ThemeChangedEvent(object sender, int theme)
     {
         ChangeTheme(theme);
     }
@@ -942,7 +942,7 @@ public partial class ReviewControl : UserControl
     {
         // Both toggles are copied every time, whichever one changed. IsChecked.Value throws if a
         // toggle is left indeterminate.
-        _rvMgr.SkowSketches = ShowSketch2.IsChecked.Value;
+        _rvMgr.ShowSketches = ShowSketch2.IsChecked.Value;
         _rvMgr.ShowCommentedFeaturesOnly = ShowComments.IsChecked.Value;
     }
 

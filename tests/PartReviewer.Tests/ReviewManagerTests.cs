@@ -45,7 +45,7 @@ namespace PartReviewer.Tests
             f.Manager.StepBack(false);
             Assert.Equal("Boss-Extrude1", f.Current);
 
-            f.Manager.SkowSketches = true;
+            f.Manager.ShowSketches = true;
             f.Manager.JumpToStart(true);
             Assert.Equal("Sketch1", f.Current);
             f.Manager.StepForward(false);
@@ -102,7 +102,7 @@ namespace PartReviewer.Tests
             Assert.False(f.Manager.IsLastFeature("Cut-Extrude1"));
 
             // Sketches shown: the bar before the first step leaves the origin current.
-            f.Manager.SkowSketches = true;
+            f.Manager.ShowSketches = true;
             f.Manager.JumpToStart(false);
             Assert.Null(f.Manager.GetFeatureComment(out name, out isComponent, out frozen, out isParentFeature));
             Assert.Equal("Origin", name);
