@@ -324,10 +324,9 @@ public partial class ReviewControl : UserControl
             _rvMgr.Pause();
             IsPlaying = false;
             string featureName;
-            bool start, end, frozen, newDoc;
-            var commentObject = _rvMgr.GetFeatureComment(out featureName, out start, out frozen, out newDoc);
-            end = _rvMgr.IsLastFeature(featureName);
-            if (frozen || newDoc) start = true;
+            bool start, end, frozen, isParentFeature;
+            _rvMgr.GetFeatureComment(out featureName, out start, out frozen, out isParentFeature);
+            if (frozen || isParentFeature) start = true;
             end = _rvMgr.IsLastFeature(featureName);
             UpdateButtons(start, end, false);
         }
@@ -396,9 +395,9 @@ public partial class ReviewControl : UserControl
         if (!_StepBackEnabled) return;
         if (_rvMgr.AnyCommandRunningInSW()) return;
         string featureName = null;
-        bool start, end, frozen;
+        bool start, frozen, isParentFeature;
 
-        _rvMgr.GetFeatureComment(out featureName, out start, out end, out frozen);
+        _rvMgr.GetFeatureComment(out featureName, out start, out frozen, out isParentFeature);
         _rvMgr.DetachEvents();
         // At the first feature, with the commented-only filter off, stepping back wraps to the end
         // of the part. & evaluates both sides, and both are plain bools.
@@ -453,11 +452,11 @@ public partial class ReviewControl : UserControl
     {
         if (!_StepForwardEnabled) return;
         if (_rvMgr.AnyCommandRunningInSW()) return;
-        string commentFeat;
-        bool start, end, frozen;
+        string featureName;
+        bool start, frozen, isParentFeature;
 
-        _rvMgr.GetFeatureComment(out commentFeat, out start, out end, out frozen);
-        var lastFeature = _rvMgr.IsLastFeature(commentFeat);
+        _rvMgr.GetFeatureComment(out featureName, out start, out frozen, out isParentFeature);
+        var lastFeature = _rvMgr.IsLastFeature(featureName);
         _rvMgr.DetachEvents();
         // At the last feature, with the commented-only filter off, stepping forward wraps to the
         // start.
@@ -520,8 +519,7 @@ public partial class ReviewControl : UserControl
             SetFormState(true);
             string featureName;
             bool frozen, isComponent, isParentFeature;
-            Comment comment = null;
-            comment = _rvMgr.GetFeatureComment(out featureName, out isComponent, out frozen, out isParentFeature,
+            var comment = _rvMgr.GetFeatureComment(out featureName, out isComponent, out frozen, out isParentFeature,
                 null);
             // end comes from the feature found by the first lookup, before the fallback below can
             // replace featureName.
@@ -626,12 +624,12 @@ public partial class ReviewControl : UserControl
             start = false;
             end = false;
             string featureName;
-            bool frozen, isComponent, ParentFeature;
-            _rvMgr.GetFeatureComment(out featureName, out frozen, out isComponent, out ParentFeature);
+            bool frozen, isComponent, isParentFeature;
+            _rvMgr.GetFeatureComment(out featureName, out isComponent, out frozen, out isParentFeature);
             end = _rvMgr.IsLastFeature(featureName);
-            if (isComponent || ParentFeature || frozen)
+            if (isComponent || isParentFeature || frozen)
                 start = true;
-            if (newDocument && ParentFeature)
+            if (newDocument && isParentFeature)
                 end = true;
         }
     }
