@@ -66,9 +66,9 @@ namespace sldPartReviewerDisplay
 			string sTheCurrentCultureName = "en-US";
 			string sTheLang = "english";
 
-			TbReg aCreateRegistry = new TbReg("General");
+			TbReg aRegistry = new TbReg("General");
 			int ForceEnglish = 0;
-			aCreateRegistry.GetIntValue("Use English language", ref ForceEnglish);
+			aRegistry.GetIntValue("Use English language", ref ForceEnglish);
 			if (ForceEnglish != 1)
 			{
 				// get the correct culturname from ISO 639-2 threeletter iso name
