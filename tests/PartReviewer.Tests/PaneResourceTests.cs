@@ -21,7 +21,7 @@ namespace PartReviewer.Tests
 
         private static string SourceFolder([CallerFilePath] string path = "")
         {
-            return Path.Combine(Path.GetDirectoryName(path), "..", "..", "002_sldPartReviewerDisplay", "src");
+            return Path.Combine(Path.GetDirectoryName(path), "..", "..", "sldPartReviewerDisplay");
         }
 
         private static string[] Keys(string xamlPath)
